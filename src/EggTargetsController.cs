@@ -147,8 +147,8 @@ public class EggTargetsController : MonoBehaviour
             UpdateSessionTargetIndex();
         }
 
-        // Inserted after the session target so it lands at index 0.
-        if (!targetList[1].GetComponent<EggPersist>().Collected)
+        // Inserted after the session target so it lands at index 0, unless it is the session target.
+        if (!targetList[1].GetComponent<EggPersist>().Collected && index != 1)
         {
             targetSortedList.Insert(0, targetList[1]);
         }

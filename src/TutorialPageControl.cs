@@ -121,6 +121,8 @@ public class TutorialPageControl : MonoBehaviour
 
     public void OnMarkerClicked(int markerNumber)
     {
+        Audio.Instance.PlaySFX(SFXType.button);
+        SetActivePage(markerNumber);
     }
 
     public void Hide()

@@ -1,0 +1,10 @@
+using UnityEngine;
+
+public class CollectionDecoration : MonoBehaviour
+{
+    public enum DecorationType
+    {
+        none,
+        uniao
+    }
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class TermsPageControl : MonoBehaviour
+{
+    public void Hide()
+    {
+        gameObject.SetActive(false);
+    }
+}
