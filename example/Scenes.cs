@@ -68,7 +68,7 @@ public static class Scenes
     }
 
     // The first screen: a default dialog with the first-time and from-about buttons, and the PwD dialog.
-    static void AddFirstScreen(bool active, Action<FirstScreenControl> yes, Action<FirstScreenControl> no)
+    static FirstScreenControl AddFirstScreen(bool active, Action<FirstScreenControl> yes, Action<FirstScreenControl> no)
     {
         GameObject screen = Make("FirstScreen", null, active);
         GameObject dialog = Make("DefaultDialog", screen);
@@ -81,6 +81,7 @@ public static class Scenes
             "buttonFromAbout", Add<CanvasGroup>(Button("FromAbout", dialog, control.DefaultDismiss, false)));
         Button("Yes", pwd, () => yes(control));
         Button("No", pwd, () => no(control));
+        return control;
     }
 
     public static void BuildStart()
@@ -147,8 +148,7 @@ public static class Scenes
             "pwDTargetList", new[] { markers[0], markers[1], markers[2], markers[5] }, "mainClip", new AudioClip { name = "main music" });
 
         // The main scene has no HistoryControl: its PwD dialog sets the order itself.
-        AddFirstScreen(false, c => { targets.SetAsPwD(); c.DefaultDismiss(); }, c => { targets.UnsetAsPwD(); c.DefaultDismiss(); });
-        FirstScreenControl firstScreen = Game.Find("FirstScreen").GetComponent<FirstScreenControl>();
+        FirstScreenControl firstScreen = AddFirstScreen(false, c => { targets.SetAsPwD(); c.DefaultDismiss(); }, c => { targets.UnsetAsPwD(); c.DefaultDismiss(); });
 
         GameObject map = Panel("Map", "Where the next egg is");
         MapControl mapControl = Add<MapControl>(map, "pins", Enumerable.Range(0, 6).Select(i => Make("Pin" + i, map, false)).ToArray());
