@@ -45,7 +45,7 @@ namespace UnityEngine
 
     public class GameObject : Object
     {
-        public readonly List<Component> components = new List<Component>();
+        internal readonly List<Component> components = new List<Component>();
         internal bool awoken;
 
         public GameObject(string name, GameObject parent = null)
@@ -239,8 +239,8 @@ namespace UnityEngine
     // The host's side of the engine: scene loading, the lifecycle and the frames.
     public static class Engine
     {
-        public const float frameTime = 1f / 32;
-        public static double time;
+        internal const float frameTime = 1f / 32;
+        internal static double time;
         public static readonly List<GameObject> objects = new List<GameObject>();
         internal static readonly List<Coroutine> coroutines = new List<Coroutine>();
         internal static readonly List<Func<bool>> tweens = new List<Func<bool>>();
