@@ -315,7 +315,10 @@ namespace UnityEngine
             bool more = false;
             Safe(() => more = co.routine.MoveNext());
             if (!more)
+            {
                 coroutines.Remove(co);
+                return;
+            }
             co.resumeAt = time + (co.routine.Current is WaitForSeconds wait ? wait.seconds : frameTime);
         }
 
