@@ -145,7 +145,7 @@ public static class Scenes
         Add<GoldenEggAnimatorEvents>(markers[5]);
         markers[5].GetComponent<Animator>().SetClipEvents("CollectEgg", "PlaySFXEggHide", "PlaySFXDismiss");
         EggTargetsController targets = Add<EggTargetsController>(Make("EggTargets"), "completeTargetList", markers,
-            "pwDTargetList", new[] { markers[0], markers[1], markers[2], markers[5] }, "mainClip", new AudioClip { name = "main music" });
+            "pwDTargetList", new[] { markers[0], markers[1], markers[2], markers[5] }, "mainClip", new AudioClip { name = "main music" }, "lastTargetMinutesTime", 30f);
 
         // The main scene has no HistoryControl: its PwD dialog sets the order itself.
         FirstScreenControl firstScreen = AddFirstScreen(false, c => { targets.SetAsPwD(); c.DefaultDismiss(); }, c => { targets.UnsetAsPwD(); c.DefaultDismiss(); });

@@ -164,7 +164,7 @@ public class EggTargetsController : MonoBehaviour
 
     #region Last Target Timer
     /// <summary>
-    /// The first call stores start and end times, with the end fixed at 30 minutes after start.
+    /// The first call stores start and end times, with the end lastTargetMinutesTime after start.
     /// Later calls reuse the stored times, so the window survives restarts.
     /// </summary>
     public IEnumerator StartLastTargetTimer()
@@ -176,7 +176,7 @@ public class EggTargetsController : MonoBehaviour
         if (startTimePrefs == string.Empty)
         {
             startTime = DateTime.UtcNow;
-            endTime = startTime.AddMinutes(30);
+            endTime = startTime.AddMinutes(lastTargetMinutesTime);
             PlayerPrefs.SetString("lastTimer_startTimeUTC", startTime.ToString(System.Globalization.CultureInfo.CreateSpecificCulture("pt-BR")));
             PlayerPrefs.SetString("lastTimer_endTimeUTC", endTime.ToString(System.Globalization.CultureInfo.CreateSpecificCulture("pt-BR")));
         }
@@ -312,7 +312,7 @@ public class EggTargetsController : MonoBehaviour
             return;
         }
 
-        if(egg == targetSortedList[0])
+        if(targetSortedList.Count > 0 && egg == targetSortedList[0])
         {
             targetSortedList.RemoveAt(0);
             UpdateSessionTargetIndex();

@@ -132,10 +132,11 @@ public class EggTrackableEventHandler : MonoBehaviour, ITrackableEventHandler
 
         Debug.Log("SetTrackableActive: " + value);
 
-        // Each show adds an entry even if one is already present. Each hide removes one.
+        // A show adds an entry only if none is present, so one hide removes it.
         if (value)
         {
-            activeTrackables.Add(this.gameObject);
+            if (!activeTrackables.Contains(this.gameObject))
+                activeTrackables.Add(this.gameObject);
         }
         else
         {

@@ -73,6 +73,8 @@ public class JobTests
         Assert.False(Shown("Marker0/Egg"));
         Assert.Contains("Hand animator: idle", log.ToString());
         Assert.False(Shown("Marker1/Egg"));
+        Run("see 0", "see 0", "lose 0");
+        Assert.Empty(EggTrackableEventHandler.activeTrackables);
     }
 
     [Fact]
@@ -98,6 +100,10 @@ public class JobTests
         Run("see 2", "click Marker2/Egg/NestedEgg", "wait 6");
         Assert.True(Shown("Marker2/Egg/CollectedEgg"));
         Assert.False(Shown("Footer/MapNotification"));
+
+        Start("Main", "PwD=0", "egg0=1", "egg2=1", "egg3=1", "egg4=1");
+        Run("see 1", "click Marker1/Egg/NestedEgg", "click Marker1/Egg/NestedEgg");
+        Assert.DoesNotContain("Exception", log.ToString());
     }
 
     [Fact]
