@@ -28,8 +28,7 @@ public class EggPersist : MonoBehaviour
         if(string.IsNullOrEmpty(eggSaveName))
             eggSaveName = gameObject.GetComponent<Vuforia.TrackableBehaviour>().TrackableName;
         // Only a stored 1 counts as collected. A missing key reads as 0.
-        bool collected = (Load() == 1) ? true : false;
-        Collected = collected;
+        Collected = Load() == 1;
     }
 
     /// <summary>
@@ -57,7 +56,7 @@ public class EggPersist : MonoBehaviour
     /// </summary>
     public void Delete(){
         PlayerPrefs.DeleteKey(eggSaveName);
-        bool collected = (Load() == 1) ? true : false;
+        bool collected = Load() == 1;
         canvasEgg.SetActive(collected);
         nestedEgg.SetActive(!collected);
         collectedEgg.SetActive(collected);
