@@ -132,9 +132,9 @@ public class EggTargetsController : MonoBehaviour
         // remaining element without replacement.
         for (int i = 0, max = randomList.Count; i < max; i++)
         {
-            int index2 = UnityEngine.Random.Range(0, randomList.Count);
-            targetSortedList.Add(randomList[index2]);
-            randomList.RemoveAt(index2);
+            int randomIndex = UnityEngine.Random.Range(0, randomList.Count);
+            targetSortedList.Add(randomList[randomIndex]);
+            randomList.RemoveAt(randomIndex);
         }
 
         if (index != -1)
